@@ -1,0 +1,87 @@
+using LMGoogleMap.Model;
+using System;
+
+namespace LMGoogleMap.Model
+{
+    public class Map
+    {
+        public MapType Type { get; set; }
+        public int Zoom { get; set; }
+        public string IFramePath { get; private set; }
+        public bool EnableStreetView { get; set; }
+        public bool GenerateControls { get; set; }
+        public Location SourceLocation { get; set; }
+        public Location DestinationLocation { get; set; }
+        public Position CenterPosition { get; set; }
+
+        /// <summary>
+        /// A new map starts at zoom 15, with street view on and controls off.
+        /// </summary>
+        public Map()
+        {
+            this.Zoom = 15;
+            this.EnableStreetView = true;
+            this.GenerateControls = false;
+        }
+
+        /// <summary>
+        /// Only spaces become underscores and apostrophes become %27. Other characters such as
+        /// &amp; or # pass through unchanged, so "Rue d'Or 5" becomes "Rue_d%27Or_5".
+        /// </summary>
+        private string ReplaceCharactersForHtml(string input)
+        {
+            string output = input.Replace(" ", "_");
+            return output.Replace("'", "%27");
+        }
+
+        /// <summary>
+        /// The '?' that opens the query comes only with the destination part, so the destination
+        /// must be set for a well-formed address. Booleans are written as "True" or "False".
+        /// </summary>
+        public void GenerateIFramePath(string lang, int width, int height, bool isMobileFullWidth)
+        {
+            var originAdresse2 = "";
+            if (this.SourceLocation != null)
+                originAdresse2 = ReplaceCharactersForHtml("&Adresse2=" + this.SourceLocation.Address);
+
+            var originAdresse1 = "";
+            if (this.DestinationLocation != null)
+                originAdresse1 = ReplaceCharactersForHtml("?Adresse1=" + this.DestinationLocation.Address);
+
+            IFramePath = "https://www.mapservice.example/fr/GoogleMapAPI/"
+                + originAdresse1
+                + originAdresse2
+                + (isMobileFullWidth ? "&" : "&width=" + width.ToString() + "px&")
+                + "height=" + height.ToString() + "px&"
+                + "SV=" + EnableStreetView.ToString() + "&"
+                + "ControlsEnabled=" + GenerateControls.ToString() + "&"
+                + "AK=1&"
+                + "LANG=" + lang;
+        }
+
+        public void GeneratePreviewPath(string lang, int width, int height)
+        {
+            var originAdresse2 = "";
+            if (this.SourceLocation != null)
+                originAdresse2 = ReplaceCharactersForHtml("&Adresse2=" + this.SourceLocation.Address);
+
+            var originAdresse1 = "";
+            if (this.DestinationLocation != null)
+                originAdresse1 = ReplaceCharactersForHtml("?Adresse1=" + this.DestinationLocation.Address);
+
+            // Unlike the iframe path, width is always included, and WB=True and AK=0 are added.
+            PreviewPath = "https://www.mapservice.example/fr/GoogleMapAPI/"
+                + originAdresse1
+                + originAdresse2
+                + "&width=" + width.ToString() + "px&"
+                + "height=" + height.ToString() + "px&"
+                + "SV=" + EnableStreetView.ToString() + "&"
+                + "ControlsEnabled=" + GenerateControls.ToString() + "&"
+                + "WB=True&"
+                + "AK=0&"
+                + "LANG=" + lang;
+        }
+
+        public string PreviewPath { get; private set; }
+    }
+}

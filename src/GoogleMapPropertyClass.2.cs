@@ -6,7 +6,7 @@ namespace LMGoogleMap
 	/// <summary>
 	/// Summary description for GoogleMapPropertyClass.
 	/// </summary>
-	public class GoogleMapPropertyClass : LMWebCreatorKernelRes11.ClassBasePropertiesObject
+	public partial class GoogleMapPropertyClass : LMWebCreatorKernelRes11.ClassBasePropertiesObject
 	{
 		#region Classes
 

@@ -9,7 +9,7 @@ namespace LMGoogleMap
     /// Property-grid class for the map element; it hides the inherited link, tooltip, rollover and
     /// event members, which the map does not use.
     /// </summary>
-    public class GoogleMapPropertyClass: LMWebCreatorKernelRes11.ClassBasePropertiesObject
+    public partial class GoogleMapPropertyClass: LMWebCreatorKernelRes11.ClassBasePropertiesObject
     {
         private OBJGoogleMap m_googlemap;
 

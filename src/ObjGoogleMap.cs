@@ -423,6 +423,15 @@ namespace LMGoogleMap
         }
 
         /// <summary>
+        /// Rebuilds the preview from the current settings, then asks the host to redraw.
+        /// </summary>
+        public void ReGenerate()
+        {
+            GenerateImage();
+            m_objectwrp.Invalidate();
+        }
+
+        /// <summary>
         /// Shows download errors in a message box. On success it replaces the preview bitmap,
         /// disposing the previous one, and redraws. Failures from Invalidate are ignored.
         /// </summary>

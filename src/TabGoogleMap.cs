@@ -315,6 +315,7 @@ namespace LMGoogleMap
         Label Address1Label;
         internal System.Windows.Forms.ImageList ImageUtilList;
         internal System.Windows.Forms.ToolTip ToolTip1;
+        internal LMWebCreatorKernelRes11.UCManageNameAndAlt UcManageNameAndAlt1;
 
         #region Méthodes liés au onglets
 

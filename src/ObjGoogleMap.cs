@@ -64,7 +64,7 @@ namespace LMGoogleMap
                 m_objectwrp.margin_top = 3;
                 m_objectwrp.margin_bottom = 3;
                 m_objectwrp.margin_left = 0;
-                m_objectwrp.margin_left = 0;
+                m_objectwrp.margin_right = 0;
                 m_objectwrp.IsFullWidth = 1;
             }
         }
@@ -198,7 +198,10 @@ namespace LMGoogleMap
                 decalage_x = System.Convert.ToInt32((m_objectwrp.w - m_bmpThumbnail.Width) / 2.0 + 0.5);
                 decalage_y = System.Convert.ToInt32((m_objectwrp.h - m_bmpThumbnail.Height) / 2.0 + 0.5);
 
-                graf.FillRectangle(new SolidBrush(Color.FromArgb(70, 0, 0, 0)), xi, yi, wi, hi);
+                using (SolidBrush brush = new SolidBrush(Color.FromArgb(70, 0, 0, 0)))
+                {
+                    graf.FillRectangle(brush, xi, yi, wi, hi);
+                }
                 graf.DrawRectangle(Pens.Black, xi, yi, wi - 1, hi - 1);
                 graf.DrawImage(m_bmpThumbnail, xi + decalage_x, yi + decalage_y);
             }
@@ -449,8 +452,13 @@ namespace LMGoogleMap
                 if (m_bmpMap != null)
                 {
                     m_bmpMap.Dispose();
+                    m_bmpMap = null;
                 }
-                m_bmpMap = new Bitmap(ms);
+                // The copy keeps no link to the stream, which is closed below.
+                using (Bitmap downloaded = new Bitmap(ms))
+                {
+                    m_bmpMap = new Bitmap(downloaded);
+                }
                 ms.Close();
                 ms.Dispose();
                 try
@@ -468,28 +476,34 @@ namespace LMGoogleMap
 
         /// <summary>
         /// Applies "adresse1", "adresse2", "streetView" and "controlsEnabled" from the property
-        /// bag. An empty "adresse2" removes the source location. An exception stops the remaining
-        /// keys from being applied.
+        /// bag; a missing key is skipped. An empty "adresse2" removes the source location, and an
+        /// address for a missing location creates it. An exception stops the remaining keys from
+        /// being applied.
         /// </summary>
         protected override void ApplyPropertyBagToObject(ref JsonData jsonDataContent)
         {
             base.ApplyPropertyBagToObject(ref jsonDataContent);
             try
             {
-                if ((jsonDataContent["adresse1"]) != null)
+                if (jsonDataContent.ContainsKey("adresse1") && (jsonDataContent["adresse1"]) != null)
                 {
+                    if (Map.DestinationLocation == null) Map.DestinationLocation = new Location();
                     Map.DestinationLocation.Address = (jsonDataContent["adresse1"]).ToString();
                 }
-                if ((jsonDataContent["adresse2"]) != null)
+                if (jsonDataContent.ContainsKey("adresse2") && (jsonDataContent["adresse2"]) != null)
                 {
                     if ((jsonDataContent["adresse2"]).ToString() == "") Map.SourceLocation = null;
-                    else Map.SourceLocation.Address = (jsonDataContent["adresse2"]).ToString();
+                    else
+                    {
+                        if (Map.SourceLocation == null) Map.SourceLocation = new Location();
+                        Map.SourceLocation.Address = (jsonDataContent["adresse2"]).ToString();
+                    }
                 }
-                if ((jsonDataContent["streetView"] != null))
+                if (jsonDataContent.ContainsKey("streetView") && (jsonDataContent["streetView"] != null))
                 {
                     Map.EnableStreetView = bool.Parse((jsonDataContent["streetView"]).ToString());
                 }
-                if ((jsonDataContent["controlsEnabled"] != null))
+                if (jsonDataContent.ContainsKey("controlsEnabled") && (jsonDataContent["controlsEnabled"] != null))
                 {
                     Map.GenerateControls = bool.Parse((jsonDataContent["controlsEnabled"]).ToString());
                 }

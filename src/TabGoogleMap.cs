@@ -378,6 +378,7 @@ namespace LMGoogleMap
                     case "nl-NL":
                         m_googlemap.Map.DestinationLocation = new Model.Location() { Address = "Amsterdam, Nederland" };
                         break;
+                    case "fr-FR":
                     case "fr-CA":
                         m_googlemap.Map.DestinationLocation = new Model.Location() { Address = "Paris, France" };
                         break;
@@ -387,6 +388,7 @@ namespace LMGoogleMap
                 }
             }
 
+            MapPreviewWebBrowser.TitleChanged -= new EventHandler<TitleChangedEventArgs>(WebBrowser_DocumentTitleChanged);
             MapPreviewWebBrowser.TitleChanged += new EventHandler<TitleChangedEventArgs>(WebBrowser_DocumentTitleChanged);
 
             EnableStreetViewCheckBox.Checked = m_googlemap.Map.EnableStreetView;
@@ -468,10 +470,16 @@ namespace LMGoogleMap
 
         /// <summary>
         /// The preview page reports its status as JSON in the document title. Titles that are not
-        /// JSON leave jsonData null and only trigger the refresh.
+        /// JSON leave jsonData null and only trigger the refresh. The browser raises this on its own
+        /// thread, so the handler runs again on the tab's thread.
         /// </summary>
         void WebBrowser_DocumentTitleChanged(object sender, TitleChangedEventArgs e)
         {
+            if (InvokeRequired)
+            {
+                BeginInvoke(new EventHandler<TitleChangedEventArgs>(WebBrowser_DocumentTitleChanged), sender, e);
+                return;
+            }
             Dictionary<string, dynamic> jsonData = null;
             try
             {
@@ -544,9 +552,7 @@ namespace LMGoogleMap
 
             if (e.KeyCode == Keys.Escape)
             {
-                // This assumes a destination exists, unlike the source handler, which falls back
-                // to an empty string.
-                c.Text = m_googlemap.Map.DestinationLocation.Address;
+                c.Text = (m_googlemap.Map.DestinationLocation != null ? m_googlemap.Map.DestinationLocation.Address : string.Empty);
                 c.SelectionStart = c.Text.Length;
             }
 

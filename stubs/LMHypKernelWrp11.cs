@@ -94,6 +94,7 @@ namespace LMHypKernelWrp11
         public int margin_top;
         public int margin_bottom;
         public int margin_left;
+        public int margin_right;
         public bool IsCanBeParent = true;
 
         /// <summary>Raised by Invalidate, for the host's window to repaint the object.</summary>

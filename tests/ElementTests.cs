@@ -112,6 +112,10 @@ namespace LMGoogleMap.Tests
             Assert.Null(Element.Map.SourceLocation);
             Assert.False(Element.Map.EnableStreetView);
             Assert.True(Element.Map.GenerateControls);
+
+            Element.ApplyPropertyBag("{\"adresse1\":\"Rome\",\"adresse2\":\"Nice\",\"streetView\":true,\"controlsEnabled\":true}");
+            Assert.Equal("Nice", Element.Map.SourceLocation.Address);
+            Assert.True(Element.Map.EnableStreetView);
         }
 
         [Fact]

@@ -12,9 +12,9 @@ namespace LMGoogleMap.Tests
         {
             var map = new Map { DestinationLocation = new Location { Address = "Rue d'Or 5" }, SourceLocation = new Location { Address = "A & B" } };
             map.GenerateIFramePath("fr", 486, 396, false);
-            Assert.Equal("https://www.mapservice.example/fr/GoogleMapAPI/?Adresse1=Rue_d%27Or_5&Adresse2=A_&_B&width=486px&height=396px&SV=True&ControlsEnabled=False&AK=1&LANG=fr", map.IFramePath);
+            Assert.Equal("https://www.mapservice.example/fr/GoogleMapAPI/?Adresse1=Rue_d%27Or_5&Adresse2=A_%26_B&width=486px&height=396px&SV=True&ControlsEnabled=False&AK=1&LANG=fr", map.IFramePath);
             map.GenerateIFramePath("fr", 486, 396, true);
-            Assert.Contains("&Adresse2=A_&_B&height=396px&", map.IFramePath);
+            Assert.Contains("&Adresse2=A_%26_B&height=396px&", map.IFramePath);
 
             map.SourceLocation = null;
             map.GeneratePreviewPath("en", 300, 200);

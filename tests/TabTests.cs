@@ -48,6 +48,9 @@ namespace LMGoogleMap.Tests
             other.Init(new CLMObject(Kernel) { objectname = "GoogleMap2", dllname = "LMGoogleMap", w = 486, h = 396 });
             Assert.Same(first, Open(other));
             Assert.Same(other, first.m_googlemap);
+            var browser = Find<ChromiumWebBrowser>(first, "MapPreviewWebBrowser");
+            var titleChanged = (Delegate)typeof(ChromiumWebBrowser).GetField("TitleChanged", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(browser);
+            Assert.Single(titleChanged.GetInvocationList());
             var images = (ImageList)typeof(TabGoogleMap).GetField("ImageUtilList", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(first);
             Assert.Equal(6, images.Images.Count);
             Assert.False(Find<Panel>(first, "PanelName").Visible);
@@ -64,7 +67,7 @@ namespace LMGoogleMap.Tests
                 Assert.Equal("Madrid, España", Element.Map.DestinationLocation.Address);
                 Assert.Equal("Madrid, España", Find<TextBox>(tab, "Address1TextBox").Text);
                 Assert.Equal(Element.Map.PreviewPath, Find<ChromiumWebBrowser>(tab, "MapPreviewWebBrowser").Address);
-                Assert.Contains("?Adresse1=Madrid,_España&", Element.Map.PreviewPath);
+                Assert.Contains("?Adresse1=Madrid%2C_Espa%C3%B1a&", Element.Map.PreviewPath);
             }
             finally
             {
@@ -87,6 +90,9 @@ namespace LMGoogleMap.Tests
             destination.Text = "Lyo";
             Raise(destination, "OnKeyUp", new KeyEventArgs(Keys.Escape));
             Assert.Equal("Lyon", destination.Text);
+            Element.Map.DestinationLocation = null;
+            Raise(destination, "OnKeyUp", new KeyEventArgs(Keys.Escape));
+            Assert.Equal("", destination.Text);
 
             var source = Find<TextBox>(tab, "AddressDirection1TextBox");
             source.Text = "Nice";
@@ -121,10 +127,13 @@ namespace LMGoogleMap.Tests
         public void PreviewTitleShowsDistanceAndRefreshes()
         {
             var tab = Open(Start());
-            Find<ChromiumWebBrowser>(tab, "MapPreviewWebBrowser").SetTitle("{\"errorCode\":\"OK\",\"distance\":\"12 km\"}");
-            Assert.Equal("12 km", Find<Label>(tab, "DistanceLabel").Text);
+            // The browser raises TitleChanged on its own thread, not the tab's.
+            var page = new Thread(() => Find<ChromiumWebBrowser>(tab, "MapPreviewWebBrowser").SetTitle("{\"errorCode\":\"OK\",\"distance\":\"12 km\"}"));
+            page.Start();
+            page.Join();
             var clock = Stopwatch.StartNew();
             while (Kernel.ReflectedChanges.Count == 0 && clock.ElapsedMilliseconds < 5000) Application.DoEvents();
+            Assert.Equal("12 km", Find<Label>(tab, "DistanceLabel").Text);
             Assert.Equal(new[] { "GoogleMap1" }, Kernel.ReflectedChanges);
         }
 

@@ -25,12 +25,12 @@ namespace LMGoogleMap.Model
         }
 
         /// <summary>
-        /// Only spaces become underscores and apostrophes become %27. Other characters such as
-        /// &amp; or # pass through unchanged, so "Rue d'Or 5" becomes "Rue_d%27Or_5".
+        /// Spaces become underscores, then the address is escaped for the query string, so
+        /// "Rue d'Or 5" becomes "Rue_d%27Or_5" and "A &amp; B" becomes "A_%26_B".
         /// </summary>
         private string ReplaceCharactersForHtml(string input)
         {
-            string output = input.Replace(" ", "_");
+            string output = Uri.EscapeDataString(input.Replace(" ", "_"));
             return output.Replace("'", "%27");
         }
 
@@ -42,11 +42,11 @@ namespace LMGoogleMap.Model
         {
             var originAdresse2 = "";
             if (this.SourceLocation != null)
-                originAdresse2 = ReplaceCharactersForHtml("&Adresse2=" + this.SourceLocation.Address);
+                originAdresse2 = "&Adresse2=" + ReplaceCharactersForHtml(this.SourceLocation.Address);
 
             var originAdresse1 = "";
             if (this.DestinationLocation != null)
-                originAdresse1 = ReplaceCharactersForHtml("?Adresse1=" + this.DestinationLocation.Address);
+                originAdresse1 = "?Adresse1=" + ReplaceCharactersForHtml(this.DestinationLocation.Address);
 
             IFramePath = "https://www.mapservice.example/fr/GoogleMapAPI/"
                 + originAdresse1
@@ -63,11 +63,11 @@ namespace LMGoogleMap.Model
         {
             var originAdresse2 = "";
             if (this.SourceLocation != null)
-                originAdresse2 = ReplaceCharactersForHtml("&Adresse2=" + this.SourceLocation.Address);
+                originAdresse2 = "&Adresse2=" + ReplaceCharactersForHtml(this.SourceLocation.Address);
 
             var originAdresse1 = "";
             if (this.DestinationLocation != null)
-                originAdresse1 = ReplaceCharactersForHtml("?Adresse1=" + this.DestinationLocation.Address);
+                originAdresse1 = "?Adresse1=" + ReplaceCharactersForHtml(this.DestinationLocation.Address);
 
             // Unlike the iframe path, width is always included, and WB=True and AK=0 are added.
             PreviewPath = "https://www.mapservice.example/fr/GoogleMapAPI/"

@@ -4,7 +4,8 @@ using System.Windows.Forms;
 namespace LMGoogleMap
 {
 	/// <summary>
-	/// Summary description for GoogleMapPropertyClass.
+	/// This part of GoogleMapPropertyClass holds the descriptor that the property grid uses for the
+	/// map's members.
 	/// </summary>
 	public partial class GoogleMapPropertyClass : LMWebCreatorKernelRes11.ClassBasePropertiesObject
 	{

@@ -18,10 +18,9 @@ namespace LMGoogleMap
 				base(ref basePropertyDescriptor, _object)
 			{
 				m_object = _object;
-				object kernel = m_kernel;
 				// GetKernel fills an object out parameter. The cast below throws if that object is
 				// anything other than a CLMKernel.
-				m_object.GetKernel(out kernel);
+				m_object.GetKernel(out object kernel);
 				m_kernel = (LMHypKernelWrp11.CLMKernel)kernel;
 			}
 

@@ -55,12 +55,9 @@ namespace LMGoogleMap
 
         public GoogleMapPropertyClass(CLMObject objet, KernelManageObject.CLMManageObject manobjet)
         {        
-            m_googlemap = null;
             object baseObjet = objet;
-            // The base class takes the object by reference, so it is passed as object and cast
-            // back afterwards.
+            // The base class takes the object by reference, so it is passed as object.
             base.SetObjectBase(ref baseObjet);
-            objet = (CLMObject)baseObjet;
             m_googlemap = (OBJGoogleMap)manobjet;
         }
     }

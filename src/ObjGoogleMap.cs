@@ -6,7 +6,6 @@ using System.CodeDom.Compiler;
 using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
-using System.Linq;
 using System.Net;
 using System.Resources;
 using System.Windows.Forms;
@@ -49,8 +48,7 @@ namespace LMGoogleMap
         {
             m_resourceManager = new ResourceManager("LMGoogleMap.strings", GetType().Assembly);
             m_privateobjectwrp = objet;
-            object kernel = m_kernel;
-            m_objectwrp.GetKernel(out kernel);
+            m_objectwrp.GetKernel(out object kernel);
             m_kernel = (CLMKernel)kernel;
             m_netcomclass = new GoogleMapPropertyClass(m_objectwrp, this);
             m_bmpThumbnail = m_resourceManager.GetObject("ImageThumbnail") as Bitmap;
@@ -172,14 +170,13 @@ namespace LMGoogleMap
             // gives "fr". It uses full width only for a full-width mobile object.
             if (Map.IFramePath == null)
             {
-                var lang = "";
-                m_kernel.GetAppliactionLanguage(out lang);
+                m_kernel.GetAppliactionLanguage(out string lang);
                 var split = lang.Split('-');
                 Map.GenerateIFramePath(split[0], m_objectwrp.w, m_objectwrp.h, LMWebCreatorCommon.Context.CoreCtx.IsMobile && m_objectwrp.IsFullWidth == 1);
             }
             // Save always writes the single-JSON form that the newer branch of Load reads.
-            var drawing = JsonConvert.SerializeObject(Map);
-            fio.WriteString(drawing);
+            var json = JsonConvert.SerializeObject(Map);
+            fio.WriteString(json);
             return true;
         }
         #endregion
@@ -227,8 +224,7 @@ namespace LMGoogleMap
         /// </summary>
         public override bool ExportDHTMLOtherScriptPre(KernFileIO.KernFileIO fio, int zindex, KernFileIO.KernFileIO fiojs)
         {
-            var existValue = "";
-            m_kernel.GetApplicationData("GoogleOutJS", out existValue);
+            m_kernel.GetApplicationData("GoogleOutJS", out string existValue);
             var compteur = 0;
             if (!string.IsNullOrEmpty(existValue))
                 compteur = System.Convert.ToInt32(existValue);
@@ -257,7 +253,7 @@ namespace LMGoogleMap
             var path = Map.IFramePath;
             // When a frame is supplied, the iframe sits in an inner div between the frame's start
             // and end markup. The outer div keeps the userid, which the exported script looks up.
-            if (strFrameStart.Count() > 0)
+            if (strFrameStart.Length > 0)
             {
                 fio.WriteString($"<div id='{userid}'>");
                 fio.WriteString($"    {strFrameStart}");
@@ -310,12 +306,11 @@ namespace LMGoogleMap
         /// </summary>
         public string GetLanguageCode()
         {
-            m_kernel.GetObjectFromName(m_kernel.GetPageObjectName(), out var t);
-            var page = t as CLMPage;
+            m_kernel.GetObjectFromName(m_kernel.GetPageObjectName(), out var pageObject);
+            var page = pageObject as CLMPage;
             if (page != null) return page.WebResLang;
-            var temp = null as string;
-            m_kernel.GetAppliactionLanguage(out temp);
-            var split = temp.Split('-');
+            m_kernel.GetAppliactionLanguage(out string language);
+            var split = language.Split('-');
             return split[0];
         }
         #endregion

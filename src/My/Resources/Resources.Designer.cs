@@ -5,8 +5,8 @@ namespace LMGoogleMap.My.Resources
     /// </summary>
     // Cette classe a été générée automatiquement par la classe StronglyTypedResourceBuilder
     // à l'aide d'un outil, tel que ResGen ou Visual Studio.
-    // Pour ajouter ou supprimer un membre, modifiez votre fichier .ResX, puis rÃĐexÃĐcutez ResGen
-    // avec l'option /str ou recrÃĐez votre projet VS.
+    // Pour ajouter ou supprimer un membre, modifiez votre fichier .ResX, puis réexécutez ResGen
+    // avec l'option /str ou recréez votre projet VS.
     [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Resources.Tools.StronglyTypedResourceBuilder", "4.0.0.0")]
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
     [global::Microsoft.VisualBasic.HideModuleNameAttribute()]
@@ -18,7 +18,7 @@ namespace LMGoogleMap.My.Resources
         private static global::System.Globalization.CultureInfo resourceCulture;
         
         /// <summary>
-        ///  Retourne l'instance ResourceManager mise en cache utilisÃĐe par cette classe.
+        ///  Retourne l'instance ResourceManager mise en cache utilisée par cette classe.
         /// </summary>
         [global::System.ComponentModel.EditorBrowsableAttribute(global::System.ComponentModel.EditorBrowsableState.Advanced)]
         internal static global::System.Resources.ResourceManager ResourceManager
@@ -35,8 +35,8 @@ namespace LMGoogleMap.My.Resources
         }
         
         /// <summary>
-        ///  Remplace la propriÃĐtÃĐ CurrentUICulture du thread actuel pour toutes
-        ///  les recherches de ressources effectuÃĐes Ã  l'aide de cette classe de ressource fortement typÃĐe.
+        ///  Remplace la propriété CurrentUICulture du thread actuel pour toutes
+        ///  les recherches de ressources effectuées à l'aide de cette classe de ressource fortement typée.
         /// </summary>
         [global::System.ComponentModel.EditorBrowsableAttribute(global::System.ComponentModel.EditorBrowsableState.Advanced)]
         internal static global::System.Globalization.CultureInfo Culture
